@@ -9,6 +9,7 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Plugin.FirebasePushNotification;
 using BRINOREL.Models;
+using Region = BRINOREL.Models.Region;
 namespace BRINOREL
 {
     public partial class App : Application
@@ -49,6 +50,11 @@ namespace BRINOREL
                 return outbox;
             }
         }
+
+        /// <summary>
+        /// Address of the registry of regions that InitializeRegions reads.
+        /// </summary>
+        public static string RegionsUrl { get; set; } = "https://registry.school.example/regions.json";
 
         /// <summary>
         /// Hours, applied with AddHours to the stored sleep time.
@@ -126,7 +132,7 @@ namespace BRINOREL
                 }
 
                 HttpClient _client = new HttpClient();
-                Uri _baseAddres = new Uri($"https://registry.school.example/regions.json");
+                Uri _baseAddres = new Uri(RegionsUrl);
                 var response = _client.GetAsync(_baseAddres);
 
                 if (response.Result.IsSuccessStatusCode)

@@ -11,6 +11,15 @@ namespace BRINOREL.Droid {
 		static Resource() {
 			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 		}
+        
+        public partial class Style {
+            private Style() {
+            }
+            
+            static Style() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+        }
 	}
 }
 #pragma warning restore 1591

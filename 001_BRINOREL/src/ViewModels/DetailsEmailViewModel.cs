@@ -26,6 +26,7 @@ namespace BRINOREL.ViewModels
         private string text;
 
         private string webView;
+        private bool orientation;
 
         public string Name { get => name; set => SetPropertyValue(ref name, value); }
         public DateTime? ReceivedDate { get => receivedDate; set => SetPropertyValue(ref receivedDate, value); }
@@ -35,6 +36,7 @@ namespace BRINOREL.ViewModels
         public ObservableRangeCollection<Link> Links { get => links; set => SetPropertyValue(ref links, value); }
         public ObservableRangeCollection<ImageModel> ImagesModel { get => imagesModel; set => SetPropertyValue(ref imagesModel, value); }
         public string WebView { get => webView; set => SetPropertyValue(ref webView, value); }
+        public bool Orientation { get => orientation; set => SetPropertyValue(ref orientation, value); }
 
         public DetailsEmailViewModel()
         {

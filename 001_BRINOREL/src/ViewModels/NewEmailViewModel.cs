@@ -24,6 +24,8 @@ using BRINOREL.Static;
 using BRINOREL.Views;
 using Object = System.Object;
 using File = BRINOREL.RestService.Requests.File;
+using Recipient = BRINOREL.RestService.Requests.Recipient;
+using Link = BRINOREL.RestService.Requests.Link;
 
 namespace BRINOREL.ViewModels
 {

@@ -8,7 +8,6 @@ using System.Collections.Specialized;
 using Xamarin.Forms;
 using BRINOREL.Static;
 using BRINOREL.RestService.Responses;
-using Xamarin.CommunityToolkit.UI.Views;
 
 namespace BRINOREL.ViewModels
 {

@@ -1,6 +1,5 @@
 using BRINOREL.Behaviors;
 using BRINOREL.Resources;
-using BRINOREL.Services.Interfaces;
 using BRINOREL.Static;
 using BRINOREL.ViewModels;
 using System;

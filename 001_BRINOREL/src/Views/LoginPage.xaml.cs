@@ -5,7 +5,6 @@ using Plugin.FirebasePushNotification;
 using BRINOREL.Models;
 using BRINOREL.Resources;
 using BRINOREL.Services;
-using BRINOREL.Utility;
 using BRINOREL.ViewModels;
 using System;
 using System.Threading.Tasks;
@@ -47,7 +46,7 @@ namespace BRINOREL.Views
 
         private async Task ReadBiomethrics()
         {
-            AuthenticationRequestConfiguration conf = new AuthenticationRequestConfiguration(Resources.Resources.Autenticación, Resources.Resources.MensajeBiometria);
+            AuthenticationRequestConfiguration conf = new AuthenticationRequestConfiguration(BRINOREL.Resources.Resources.Autenticación, BRINOREL.Resources.Resources.MensajeBiometria);
 
             var result = await CrossFingerprint.Current.AuthenticateAsync(conf);
 

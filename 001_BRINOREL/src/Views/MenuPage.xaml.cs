@@ -47,7 +47,7 @@ namespace BRINOREL.Views
             {
                 // Any failure to open the link shows a short toast instead of surfacing the
                 // exception.
-                UserDialogs.Instance.Toast(Resources.Resources.Error_AbrirLinkMensaje);
+                UserDialogs.Instance.Toast(BRINOREL.Resources.Resources.Error_AbrirLinkMensaje);
             }
         }
     }

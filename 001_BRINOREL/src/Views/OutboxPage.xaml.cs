@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using BRINOREL.Static;
 using BRINOREL.ViewModels;
-using BRINOREL.ViewModels.Base;
 using Splat;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -47,7 +47,9 @@ namespace BRINOREL.Views
         {
             try
             {
-                // The view model is reloaded before the inbox and outbox are told to refresh.
+                // The chosen centre becomes current; the view model is reloaded before the inbox
+                // and outbox are told to refresh.
+                Static.Session.Instance = viewModel.SelectedInstance;
                 viewModel.Initialize();
                
                 // Only subscribers registered for this sender type and message name receive it.
