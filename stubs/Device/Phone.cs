@@ -52,8 +52,6 @@ namespace PhoneStandIn
             Device.SetIdiom(TargetIdiom.Phone);
             Device.Info = new PhoneDeviceInfo();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
-            MessagingCenter.Subscribe<Page, AlertArguments>(Loop, Page.AlertSignalName, (page, args) => current?.alerts.Add(args));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Loop, Page.ActionSheetSignalName, (page, args) => current?.actionSheets.Add(args));
         }
 
         /// <summary>
@@ -96,6 +94,10 @@ namespace PhoneStandIn
             output.Clear();
             current = this;
             Loop.Reset();
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(Loop, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Loop, Page.ActionSheetSignalName);
+            MessagingCenter.Subscribe<Page, AlertArguments>(Loop, Page.AlertSignalName, (page, args) => alerts.Add(args));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Loop, Page.ActionSheetSignalName, (page, args) => actionSheets.Add(args));
             SynchronizationContext.SetSynchronizationContext(Loop);
             OnUi(() =>
             {
@@ -280,32 +282,35 @@ namespace PhoneStandIn
             nodes.Add(new Node { Element = element, List = list, Item = item });
             if (element is ItemsView items)
             {
-                foreach (var (entry, view) in Realize(items))
-                    Walk(view, nodes, items, entry);
+                foreach (var (entry, view, header) in Realize(items))
+                    Walk(view, nodes, header ? null : items, header ? null : entry);
                 return;
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Walk(child, nodes, list, item);
         }
 
-        /// <summary>The views of a list's items (and group headers), made from its templates.</summary>
-        private IEnumerable<(object, View)> Realize(ItemsView list)
+        /// <summary>
+        /// The views of a list's items and group headers (which cannot be selected), made from its
+        /// templates.
+        /// </summary>
+        private IEnumerable<(object, View, bool)> Realize(ItemsView list)
         {
             var views = realized.GetOrCreateValue(list);
             var grouped = list is GroupableItemsView groupable && groupable.IsGrouped;
-            var result = new List<(object, View)>();
+            var result = new List<(object, View, bool)>();
             foreach (var entry in (list.ItemsSource ?? new object[0]).Cast<object>().ToList())
             {
                 if (grouped)
                 {
-                    result.Add((entry, ItemView(list, views, entry, ((GroupableItemsView)list).GroupHeaderTemplate)));
+                    result.Add((entry, ItemView(list, views, entry, ((GroupableItemsView)list).GroupHeaderTemplate), true));
                     foreach (var inner in ((IEnumerable)entry).Cast<object>().ToList())
-                        result.Add((inner, ItemView(list, views, inner, list.ItemTemplate)));
+                        result.Add((inner, ItemView(list, views, inner, list.ItemTemplate), false));
                 }
                 else
-                    result.Add((entry, ItemView(list, views, entry, list.ItemTemplate)));
+                    result.Add((entry, ItemView(list, views, entry, list.ItemTemplate), false));
             }
-            return result.Where(r => r.Item2 != null);
+            return result;
         }
 
         private static View ItemView(ItemsView list, Dictionary<object, View> views, object item, DataTemplate template)

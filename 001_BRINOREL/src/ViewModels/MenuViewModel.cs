@@ -85,7 +85,7 @@ namespace BRINOREL.ViewModels
         this.ShowLabel = true;
         this.ShowButton = false;
         this.IsPdf = false;
-        this.IsNotPdf = false;
+        this.IsNotPdf = true;
       }
 
       // Runs after the flags above, so a non-empty link overrides them; a "menu_url" entry with a
