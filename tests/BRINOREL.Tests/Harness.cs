@@ -63,6 +63,23 @@ namespace BRINOREL.Tests
             return Do("type Correo Electronico = " + email, "type Contraseña = " + password, "pick " + region, "tap Acceder");
         }
 
+        /// <summary>Signs in and refuses the fingerprint prompt if one comes; gives the screen.</summary>
+        public string SignedIn(string email, string password)
+        {
+            SignIn(email, password);
+            if (Phone.Fingerprint.PendingPrompt != null)
+                Phone.Do("finger fail");
+            return Show();
+        }
+
+        /// <summary>The list items on a screen, one line each.</summary>
+        public static string[] Items(string screen)
+        {
+            return screen.Split('\n').Where(l => l.StartsWith("  - ")).ToArray();
+        }
+
+        public static string Stored(string key) => Xamarin.Essentials.SecureStorage.GetAsync(key).Result;
+
         public void Dispose()
         {
             System.Threading.SynchronizationContext.SetSynchronizationContext(null);

@@ -62,6 +62,7 @@ namespace BRINOREL.Helpers
                     BucketName = BucketName,
                     Key = "attachments/" + fileName,
                     Verb = HttpVerb.GET,
+                    Protocol = ServiceUrl.StartsWith("http://") ? Protocol.HTTP : Protocol.HTTPS,
                     Expires = DateTime.UtcNow.AddSeconds(60)
                 });
             }
