@@ -28,7 +28,11 @@ namespace BRINOREL.Tests
                 h.SignedIn(Javier, "javier1234");
                 h.Do("tap icon_nuevo.png", "tap Add_Orange.png", "tap Ana López [Marta Fernández López]", "tap Lucía Martín", "tap Confirmar contraseña");
                 h.Do("type Asunto del mensaje = Autorización excursión", "type Buenos días = Adjunto la autorización.");
-                h.Do("tap enlace.png", "type Nombre del enlace = Museo", "type Enlace = www.museodelprado.es", "tap Agregar");
+                h.Do("tap enlace.png", "type Nombre del enlace = Museo", "tap Agregar");
+                var refused = h.Show();
+                Assert.Contains("toast: Alguno de los campos está vacío.", refused);
+                Assert.Contains("popup Modal_Enlaces:", refused);
+                h.Do("type Enlace = www.museodelprado.es", "tap Agregar");
                 h.Do("tap adjunto.png", "tap Imagen", "file " + photo, "tap adjunto.png", "tap Documento", "file " + document);
                 var screen = h.Show();
                 Assert.Contains("  - Museo | [cerrar.png]", screen);
