@@ -85,9 +85,6 @@ namespace PhoneStandIn
 
         public PhoneMedia Media => (PhoneMedia)CrossMedia.Current;
 
-        /// <summary>The page on the screen now.</summary>
-        public Page Page => VisiblePage();
-
         /// <summary>Switches the phone on and starts the app, as Android does when it is tapped.</summary>
         public string Start()
         {

@@ -83,8 +83,6 @@ namespace PhoneStandIn
 
         public string RuntimePlatform => Device.Android;
 
-        public bool QuitRequested { get; private set; }
-
         public void BeginInvokeOnMainThread(Action action) => loop.Post(_ => action(), null);
 
         public Ticker CreateTicker() => new PhoneTicker(this);
@@ -137,7 +135,9 @@ namespace PhoneStandIn
             }, null), null, interval, Timeout.InfiniteTimeSpan);
         }
 
-        public void QuitApplication() => QuitRequested = true;
+        public void QuitApplication()
+        {
+        }
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
 

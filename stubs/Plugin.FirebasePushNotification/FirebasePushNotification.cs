@@ -39,11 +39,5 @@ namespace Plugin.FirebasePushNotification
         public string Token { get; }
 
         public event FirebasePushNotificationResponseEventHandler OnNotificationOpened;
-
-        /// <summary>The user opens a notification carrying data.</summary>
-        public void OpenNotification(IDictionary<string, object> data)
-        {
-            OnNotificationOpened?.Invoke(this, new FirebasePushNotificationResponseEventArgs(data));
-        }
     }
 }

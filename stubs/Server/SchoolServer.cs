@@ -91,8 +91,6 @@ namespace Server
                 return u != null;
             });
 
-            app.MapGet("/api/token", (HttpContext ctx) => new { jwtToken = NewToken(state, Me(ctx)) });
-
             app.MapGet("/api/centerInstances", (HttpContext ctx) =>
                 Me(ctx).instances.Select(state.FindInstance).Where(i => i != null)
                     .Select(i => new { i.center, i.subCenter, i.instance, i.name }));

@@ -92,18 +92,9 @@ namespace Syncfusion.XForms.PopupLayout
 
         private static void AddFromTemplate(StackLayout stack, DataTemplate template)
         {
-            // An empty <DataTemplate /> in XAML has no LoadTemplate: it shows nothing.
-#pragma warning disable CS0612
-            if (template == null || ((IDataTemplate)template).LoadTemplate == null)
-#pragma warning restore CS0612
+            if (template != null)
             {
-                return;
-            }
-            object content = template.CreateContent();
-            View view = content is ViewCell cell ? cell.View : content as View;
-            if (view != null)
-            {
-                stack.Children.Add(view);
+                stack.Children.Add((View)template.CreateContent());
             }
         }
     }

@@ -10,7 +10,7 @@ namespace Xamarin.CommunityToolkit.ObjectModel
     /// <summary>An ObservableCollection that can add many items with a single change notification.</summary>
     public class ObservableRangeCollection<T> : ObservableCollection<T>
     {
-        /// <summary>Adds all items, then raises one CollectionChanged (Add, or Reset for Reset mode).</summary>
+        /// <summary>Adds all items, then raises one CollectionChanged.</summary>
         public void AddRange(IEnumerable<T> collection, NotifyCollectionChangedAction notificationMode = NotifyCollectionChangedAction.Add)
         {
             if (collection == null)
@@ -34,14 +34,7 @@ namespace Xamarin.CommunityToolkit.ObjectModel
 
             OnPropertyChanged(new PropertyChangedEventArgs("Count"));
             OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
-            if (notificationMode == NotifyCollectionChangedAction.Reset)
-            {
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-            }
-            else
-            {
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, added, startIndex));
-            }
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, added, startIndex));
         }
     }
 }

@@ -33,11 +33,5 @@ namespace Xamarin.Essentials
     public static class DeviceDisplay
     {
         public static event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged;
-
-        /// <summary>The phone is turned: raises MainDisplayInfoChanged.</summary>
-        public static void ChangeOrientation(DisplayOrientation orientation)
-        {
-            MainDisplayInfoChanged?.Invoke(null, new DisplayInfoChangedEventArgs(new DisplayInfo(orientation)));
-        }
     }
 }
