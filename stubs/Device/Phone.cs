@@ -360,20 +360,22 @@ namespace PhoneStandIn
                 case Image image when ImageName(image.Source) != null:
                     return "image " + ImageName(image.Source);
                 case Picker picker:
-                    return "picker " + (picker.Title ?? NameOf(page, picker)) + ": " + string.Join(" | ", picker.Items) + " = " + picker.SelectedItem;
+                    return "picker" + Named(picker.Title ?? NameOf(page, picker)) + ": " + string.Join(" | ", picker.Items) + " = " + picker.SelectedItem;
                 case SfComboBox combo:
-                    return "combo " + NameOf(page, combo) + ": " + string.Join(" | ", (combo.DataSource ?? new object[0]).Cast<object>().Select(combo.DisplayText))
+                    return "combo" + Named(NameOf(page, combo)) + ": " + string.Join(" | ", (combo.DataSource ?? new object[0]).Cast<object>().Select(combo.DisplayText))
                         + " = " + (combo.SelectedItem == null ? "" : combo.DisplayText(combo.SelectedItem));
                 case WebView web:
                     return "web " + (web.Source as UrlWebViewSource)?.Url;
                 case SfPopupLayout popup when popup.IsOpen:
-                    return "popup " + NameOf(page, popup) + ":";
+                    return "popup" + Named(NameOf(page, popup)) + ":";
                 case ItemsView list:
-                    return "list " + (NameOf(page, list) ?? "") + ":";
+                    return "list" + Named(NameOf(page, list)) + ":";
                 default:
                     return null;
             }
         }
+
+        private static string Named(string name) => string.IsNullOrEmpty(name) ? "" : " " + name;
 
         private void Show()
         {

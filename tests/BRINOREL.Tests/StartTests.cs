@@ -12,7 +12,7 @@ namespace BRINOREL.Tests
             {
                 var screen = h.Show();
                 Assert.Contains("== LoginPage", screen);
-                Assert.Contains("picker : Select a region | España | Costa Rica = Select a region", screen);
+                Assert.Contains("picker: Select a region | España | Costa Rica = Select a region", screen);
                 Assert.Contains("[Acceder]", screen);
             }
         }
