@@ -603,8 +603,9 @@ namespace PhoneStandIn
 
         private void Swipe(string target)
         {
-            var item = ItemWith(Visible(VisiblePage()), target);
-            var swipe = item == null ? null : Visible(VisiblePage()).Where(n => n.Item == item.Item).Select(n => n.Element).OfType<SwipeView>().FirstOrDefault();
+            var nodes = Visible(VisiblePage());
+            var item = ItemWith(nodes, target);
+            var swipe = item == null ? null : nodes.Where(n => n.Item == item.Item).Select(n => n.Element).OfType<SwipeView>().FirstOrDefault();
             var action = swipe?.RightItems.Concat(swipe.LeftItems).OfType<SwipeItem>().FirstOrDefault();
             if (action == null)
                 Say("nothing to swipe: " + target);
