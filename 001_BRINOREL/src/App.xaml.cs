@@ -147,7 +147,6 @@ namespace BRINOREL
             catch (Exception e)
             {
                 UserDialogs.Instance.Toast("Ha ocurrido un problema, asegurate de tener cobertura de datos, si los problemas persiste, pongase en contacto con nosotros");
-                throw e;
             }
         }
 
@@ -175,7 +174,7 @@ namespace BRINOREL
             if (Static.Session.IsLoged)
             {
                 Static.Session.FechaOnSleep = DateTime.Now;
-                SecureStorage.SetAsync("FechaOnSleep", Static.Session.FechaOnSleep.ToString("dd/MM/yyyy HH:mm:ss"));
+                SecureStorage.SetAsync("FechaOnSleep", Static.Session.FechaOnSleep.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
             }
             else
                 SecureStorage.SetAsync("FechaOnSleep", "");

@@ -1,5 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using Xunit;
 
 namespace BRINOREL.Tests
@@ -34,6 +37,36 @@ namespace BRINOREL.Tests
                 Assert.Equal(Javier, token.email);
                 Assert.Equal(Harness.Stored("notificationToken"), token.token);
                 Assert.Equal(Harness.Stored("uniqueIdentifier"), token.deviceId);
+
+                File.WriteAllText(Path.Combine(h.Folder, "push-token"), "refreshed-token");
+                h.Restart();
+                h.SignedIn(Javier, "javier1234");
+                Assert.Equal("refreshed-token", h.State.NotificationTokens.Single().token);
+            }
+        }
+
+        [Fact]
+        public void FailedListRequestsShowTheErrorAndTheListsGoOn()
+        {
+            using (var h = new Harness())
+            {
+                h.SignedIn(Javier, "javier1234");
+                var tokens = h.State.Tokens.ToList();
+                h.State.Tokens.Clear();
+                h.Do("scroll");
+                Assert.Contains("toast: Ha ocurrido un error.", h.Show());
+                h.Do("flyout Bandeja de salida");
+                var screen = h.Show();
+                Assert.Contains("toast: Ha ocurrido un error.", screen);
+                Assert.DoesNotContain("loading:", screen);
+                h.Do("scroll");
+                Assert.Contains("toast: Ha ocurrido un error.", h.Show());
+
+                tokens.ForEach(t => h.State.Tokens[t.Key] = t.Value);
+                h.Do("search Excursión");
+                Assert.Contains("Re: Excursión al Museo del Prado", Harness.Items(h.Show()).Single());
+                h.Do("flyout Bandeja de entrada", "scroll");
+                Assert.Equal(30, Harness.Items(h.Show()).Length);
             }
         }
 
@@ -44,6 +77,7 @@ namespace BRINOREL.Tests
             {
                 h.SignedIn(Javier, "javier1234");
                 h.Do("search aviso 3");
+                h.Show();
                 var found = Harness.Items(h.Show());
                 Assert.Equal(new[] { "35", "34", "33", "32", "31", "30", "3" }, found.Select(l => l.Split(" | ")[3].Substring(6)).ToArray());
                 h.Do("search");
@@ -57,6 +91,8 @@ namespace BRINOREL.Tests
             using (var h = new Harness())
             {
                 h.SignedIn(Javier, "javier1234");
+                Func<int> DisplayWatchers = () => (typeof(Xamarin.Essentials.DeviceDisplay).GetField("MainDisplayInfoChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) as Delegate)?.GetInvocationList().Length ?? 0;
+                var displayWatchers = DisplayWatchers();
                 h.Do("tap Reunión de padres del 3º A");
                 var screen = h.Show();
                 Assert.Contains("== DetailsEmailPage", screen);
@@ -67,6 +103,17 @@ namespace BRINOREL.Tests
                 var inbox = h.Show();
                 Assert.Contains("== InboxPage", inbox);
                 Assert.Contains("image enviados_privolia_icono_correo.png", Harness.Items(inbox).First());
+                Assert.Equal(displayWatchers, DisplayWatchers());
+
+                h.State.Received.Single(m => m.owner == Javier && m.topic == "Agenda escolar de la semana").text = null;
+                h.Do("tap Agenda escolar de la semana");
+                Assert.Contains("Lucía Martín [Pablo García Ortega]", h.Show());
+                h.Do("tap Atras_Orange.png");
+                h.State.Tokens.Clear();
+                h.Do("tap Agenda escolar de la semana");
+                var failed = h.Show();
+                Assert.Contains("== InboxPage", failed);
+                Assert.Contains("toast: Ha ocurrido un error.", failed);
             }
         }
 
@@ -144,6 +191,14 @@ namespace BRINOREL.Tests
                 Assert.All(Harness.Items(h.Show()), l => Assert.Contains("utor", l));
                 h.Do("search", "refresh");
                 Assert.Equal(sent.Length, Harness.Items(h.Show()).Length);
+
+                var outbox = (ViewModels.OutboxViewModel)Xamarin.Forms.Shell.Current.CurrentPage.BindingContext;
+                outbox.LoadMessagesCommand.Execute(null);
+                outbox.PerformSearch.Execute("tutor");
+                h.Show();
+                var found = Harness.Items(h.Show());
+                Assert.NotEmpty(found);
+                Assert.All(found, l => Assert.Contains("utor", l));
             }
         }
 
@@ -165,8 +220,24 @@ namespace BRINOREL.Tests
                 Assert.StartsWith("https://", BrowserUrl(h.Show()));
                 h.Do("tap Cerrar");
                 Assert.DoesNotContain("popup", h.Show());
+                h.Do("tap Autorización", "back");
+                screen = h.Show();
+                Assert.Contains("== DetailsSentEmailPage", screen);
+                Assert.DoesNotContain("popup", screen);
                 h.Do("tap Atras_Orange.png");
                 Assert.Contains("== OutboxPage", h.Show());
+
+                h.State.Sent.First(m => m.owner == Lucia && m.topic == "Horario de tutorías").recipient = null;
+                h.Do("tap Horario de tutorías");
+                screen = h.Show();
+                Assert.Contains("== DetailsSentEmailPage", screen);
+                Assert.Contains("Las tutorías de este trimestre", screen);
+                h.Do("tap Atras_Orange.png");
+                h.State.Tokens.Clear();
+                h.Do("tap Horario de tutorías");
+                screen = h.Show();
+                Assert.Contains("== OutboxPage", screen);
+                Assert.Contains("toast: Ha ocurrido un error.", screen);
             }
         }
     }

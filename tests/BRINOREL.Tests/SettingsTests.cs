@@ -98,6 +98,10 @@ namespace BRINOREL.Tests
                 screen = h.Show();
                 Assert.Contains("No hay menú disponible", screen);
                 Assert.DoesNotContain("[¿Abrir {0} en un navegador?]", screen);
+
+                h.State.Tokens.Clear();
+                h.Do("flyout Bandeja de entrada", "show", "flyout Menú");
+                Assert.Contains("toast: Ha ocurrido un error.", h.Show());
             }
         }
     }

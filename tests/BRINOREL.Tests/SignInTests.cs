@@ -94,6 +94,19 @@ namespace BRINOREL.Tests
                 var screen = h.Show();
                 Assert.Contains("== InboxPage", screen);
                 Assert.Contains("ana.lopez", screen);
+
+                var culture = CultureInfo.CurrentCulture;
+                try
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                    h.Do("sleep");
+                    h.Restart();
+                    Assert.Contains("== InboxPage", h.Show());
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
             }
         }
 

@@ -1,4 +1,3 @@
-using PhoneStandIn;
 using Xunit;
 
 namespace BRINOREL.Tests
@@ -18,13 +17,14 @@ namespace BRINOREL.Tests
         }
 
         [Fact]
-        public void UnreachableRegistryShowsErrorToastAndStartFails()
+        public void UnreachableRegistryShowsErrorToastAndTheSignInPage()
         {
             using (var h = new Harness(start: false))
             {
-                var crash = Assert.Throws<AppCrashException>(() => h.Restart("http://127.0.0.1:9"));
-                Assert.Contains("cobertura de datos", string.Join("\n", h.Phone.Dialogs.Toasts));
-                Assert.NotNull(crash.InnerException);
+                h.Restart("http://127.0.0.1:9");
+                var screen = h.Show();
+                Assert.Contains("toast: Ha ocurrido un problema, asegurate de tener cobertura de datos", screen);
+                Assert.Contains("== LoginPage", screen);
             }
         }
     }

@@ -82,6 +82,10 @@ namespace BRINOREL.Tests
                 Assert.Contains("  - Ana López [Marta Fernández López] (selected)", popup);
                 Assert.Contains("  - Miguel Torres (selected)", popup);
                 Assert.Contains("  - Ana López [Marta Fernández López] | [cerrar.png]\n  - Miguel Torres | [cerrar.png]\n", popup);
+
+                h.State.FindInstance(1001).teachers.Single(t => t.contact.name == "Lucía Martín").contact.name = null;
+                h.Do("tap Confirmar contraseña", "tap Atras_Orange.png", "tap icon_nuevo.png", "tap Add_Orange.png", "search miguel");
+                Assert.Contains("  - Miguel Torres\n", h.Show());
             }
         }
 
@@ -90,9 +94,10 @@ namespace BRINOREL.Tests
         {
             using (var h = new Harness())
             {
+                var photo = File(h, "foto.png", "photo bytes");
                 h.SignedIn(Lucia, "lucia1234");
-                h.Do("tap icon_nuevo.png", "tap Add_Orange.png", "tap Ana López [Marta Fernández López]", "tap Todos", "tap Miguel Torres", "tap Confirmar contraseña");
-                h.Do("type Asunto del mensaje = Reunión", "type Buenos días = Os espero el martes.", "tap Enviar");
+                h.Do("tap icon_nuevo.png", "tap Add_Orange.png", "tap Ana López [Marta Fernández López]", "tap Todos", "tap Miguel Torres", "search ana", "tap Confirmar contraseña");
+                h.Do("type Asunto del mensaje = Reunión", "type Buenos días = Os espero el martes.", "tap adjunto.png", "tap Imagen", "file " + photo, "tap Enviar");
                 Assert.Contains("alert: Destinatarios del mensaje:", h.Show());
                 h.Do("tap Cancelar");
                 Assert.Contains("== NewEmailPage", h.Show());
@@ -103,6 +108,9 @@ namespace BRINOREL.Tests
                 Assert.Equal(new[] { Ana, Javier }, owners);
                 var sentTo = h.State.Sent.Where(m => m.topic == "Reunión").Select(m => m.recipient.email).OrderBy(e => e).ToArray();
                 Assert.Equal(new[] { Ana, Javier, "miguel.torres@colegio.example" }, sentTo);
+                var attachment = h.State.Received.First(m => m.topic == "Reunión").links.Single().link;
+                using (var client = new HttpClient())
+                    Assert.Equal("photo bytes", client.GetStringAsync(attachment).Result);
             }
         }
 

@@ -32,7 +32,7 @@ namespace BRINOREL.Helpers
 
         /// <summary>
         /// Stores the stream as "attachments/&lt;new id&gt;.&lt;extension&gt;" and returns the new id;
-        /// the caller appends the extension.
+        /// the caller appends the extension. The stream stays open, so a send can be tried again.
         /// </summary>
         public static async Task<string> UploadPhoto(Stream stream, string extension)
         {
@@ -44,6 +44,7 @@ namespace BRINOREL.Helpers
                     BucketName = BucketName,
                     Key = "attachments/" + id + "." + extension,
                     InputStream = stream,
+                    AutoCloseStream = false,
                     UseChunkEncoding = false
                 });
             }

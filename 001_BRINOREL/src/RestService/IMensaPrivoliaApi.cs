@@ -11,7 +11,7 @@ namespace BRINOREL.RestService
         [Get("/security/pass?user={user}&password={password}")]
         Task<LoginResponse> DoLoginAsync(string user, string password);
 
-        [Get("/api/messages/received/search?instance={instance}&maxTextSize=100&searchText={searchText}&maxTextSize=20&offset={offset}&limit={limit}")]
+        [Get("/api/messages/received/search?instance={instance}&maxTextSize={maxTextSize}&searchText={searchText}&offset={offset}&limit={limit}")]
         [Headers("Authorization: Bearer")]
         Task<List<InboxMessagesResponse>> GetInboxMessagesAsync(int instance, string searchText, int maxTextSize, int offset, int limit);
 
@@ -46,7 +46,7 @@ namespace BRINOREL.RestService
         [Headers("Authorization: Bearer")]
         Task<bool> ReplyToAsync(ReplyToRequest request, int instance);
 
-        [Get("/api/messages/sent/search?instance={instance}&maxTextSize=100&searchText={searchText}&maxTextSize=20&offset={offset}&limit={limit}")]
+        [Get("/api/messages/sent/search?instance={instance}&maxTextSize={maxTextSize}&searchText={searchText}&offset={offset}&limit={limit}")]
         [Headers("Authorization: Bearer")]
         Task<List<SentMessagesReponse>> GetOutboxMessagesAsync(int instance, string searchText, int maxTextSize, int offset, int limit);
 

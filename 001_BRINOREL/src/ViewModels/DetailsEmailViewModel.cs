@@ -44,71 +44,79 @@ namespace BRINOREL.ViewModels
         }
 
         /// <summary>
-        /// Runs as async void from the constructor, so an exception thrown by the details call, a
-        /// null sender or a null links list is not caught here and does not reach the caller.
+        /// Runs as async void from the constructor, so any failure, such as a failed details call, is
+        /// caught here: the user gets a generic toast and the page navigates back one level.
         /// </summary>
         public async void Initialize()
         {
-            var infoMessage = await DependencyService.Get<IMensaPrivoliaApi>().GetMessageDetails(Session.Instance.instance, Session.InboxMessages.id);
-
-            // A null result means the details could not be read; the user gets a generic toast and
-            // the page navigates back one level.
-            if (infoMessage != null)
+            try
             {
-                Name = infoMessage.sender.name;
+                var infoMessage = await DependencyService.Get<IMensaPrivoliaApi>().GetMessageDetails(Session.Instance.instance, Session.InboxMessages.id);
 
-                if (infoMessage.student != null)
+                // A null result means the details could not be read; the user gets a generic toast and
+                // the page navigates back one level.
+                if (infoMessage != null)
                 {
-                    var studentName = infoMessage.student.name;
+                    Name = infoMessage.sender?.name;
 
-                    if (!String.IsNullOrWhiteSpace(studentName))
+                    if (infoMessage.student != null)
                     {
-                        // When the message concerns a student, the display name becomes "Sender
-                        // [Student]", for example "Ana [Luis]"; a blank student name leaves the
-                        // sender alone.
-                        Name = Name + " [" + studentName + "]";
-                    }
-                }
+                        var studentName = infoMessage.student.name;
 
-                ReceivedDate = infoMessage.receivedDate;
-                Topic = infoMessage.topic;
-
-                // Collapses each blank-line pair into one newline, so "a\n\nb" becomes "a\nb";
-                // "a\n\n\nb" becomes "a\n\nb" because Replace makes a single pass.
-                var token = "\n\n";
-                Text = (infoMessage.text).ToString().Replace(token, "\n");
-
-                // The chain id is kept on the shared session, so anything that later reads
-                // Session.InboxMessages sees the chain of the message opened last.
-                Session.InboxMessages.chainId = infoMessage.chainId;
-
-                foreach (Link link in infoMessage.links)
-                {
-                    // A link whose text contains "attachments" is shown as an image, whatever its
-                    // scheme, and never joins the web links list.
-                    if (link.link.Contains("attachments"))
-                    {
-                        ImagesModel.Add(ToModel(link));
-                    }
-                    else
-                    {
-                        if (!(link.link.Contains("http://") || link.link.Contains("https://")))
+                        if (!String.IsNullOrWhiteSpace(studentName))
                         {
-                            link.link = "https://" + link.link;
-                            Links.Add(link);
+                            // When the message concerns a student, the display name becomes "Sender
+                            // [Student]", for example "Ana [Luis]"; a blank student name leaves the
+                            // sender alone.
+                            Name = Name + " [" + studentName + "]";
+                        }
+                    }
+
+                    ReceivedDate = infoMessage.receivedDate;
+                    Topic = infoMessage.topic;
+
+                    // Collapses each blank-line pair into one newline, so "a\n\nb" becomes "a\nb";
+                    // "a\n\n\nb" becomes "a\n\nb" because Replace makes a single pass.
+                    var token = "\n\n";
+                    Text = (infoMessage.text)?.ToString().Replace(token, "\n");
+
+                    // The chain id is kept on the shared session, so anything that later reads
+                    // Session.InboxMessages sees the chain of the message opened last.
+                    Session.InboxMessages.chainId = infoMessage.chainId;
+
+                    foreach (Link link in infoMessage.links ?? new System.Collections.Generic.List<Link>())
+                    {
+                        // A link whose text contains "attachments" is shown as an image, whatever its
+                        // scheme, and never joins the web links list.
+                        if (link.link.Contains("attachments"))
+                        {
+                            ImagesModel.Add(ToModel(link));
                         }
                         else
                         {
-                            Links.Add(link);
+                            if (!(link.link.Contains("http://") || link.link.Contains("https://")))
+                            {
+                                link.link = "https://" + link.link;
+                                Links.Add(link);
+                            }
+                            else
+                            {
+                                Links.Add(link);
+                            }
                         }
                     }
-                }
 
-                // Tells the inbox page to refresh once the details load, as opening the message
-                // may change what the inbox shows.
-                MessagingCenter.Send(App.Inbox, "Actualiza_Inbox");
+                    // Tells the inbox page to refresh once the details load, as opening the message
+                    // may change what the inbox shows.
+                    MessagingCenter.Send(App.Inbox, "Actualiza_Inbox");
+                }
+                else
+                {
+                    Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
+                    await Shell.Current.GoToAsync($"..");
+                }
             }
-            else
+            catch (Exception)
             {
                 Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
                 await Shell.Current.GoToAsync($"..");

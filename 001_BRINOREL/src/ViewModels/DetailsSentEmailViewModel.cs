@@ -40,46 +40,54 @@ namespace BRINOREL.ViewModels
         }
 
         /// <summary>
-        /// Runs as async void from the constructor, so failures in the request, a null recipient or
-        /// a null links list are not caught here.
+        /// Runs as async void from the constructor, so any failure, such as a failed request, is
+        /// caught here: the user gets a generic toast and the page navigates back one level.
         /// </summary>
         public async void Initialize()
         {
-            var infoMessage = await DependencyService.Get<IMensaPrivoliaApi>().GetSentMessageDetails(Session.Instance.instance, Session.OutboxMessages.id);
-
-            // A null result shows a generic toast and navigates back one level.
-            if (infoMessage != null)
+            try
             {
-                Name = infoMessage.recipient.name;
-                SentDate = infoMessage.sentDate;
-                Topic = infoMessage.topic;
-                // Unlike the received view, the text keeps its blank lines unchanged.
-                Text = infoMessage.text;
+                var infoMessage = await DependencyService.Get<IMensaPrivoliaApi>().GetSentMessageDetails(Session.Instance.instance, Session.OutboxMessages.id);
 
-                foreach (Link link in infoMessage.links)
+                // A null result shows a generic toast and navigates back one level.
+                if (infoMessage != null)
                 {
-                    // Links containing "attachments" go to the image list untouched, so their
-                    // scheme is never rewritten.
-                    if (link.link.Contains("attachments"))
+                    Name = infoMessage.recipient?.name;
+                    SentDate = infoMessage.sentDate;
+                    Topic = infoMessage.topic;
+                    // Unlike the received view, the text keeps its blank lines unchanged.
+                    Text = infoMessage.text;
+
+                    foreach (Link link in infoMessage.links ?? new System.Collections.Generic.List<Link>())
                     {
-                        ImagesModel.Add(ToModel(link));
-                    }
-                    else
-                    {
-                        if(!(link.link.Contains("http://") || link.link.Contains("https://")))
+                        // Links containing "attachments" go to the image list untouched, so their
+                        // scheme is never rewritten.
+                        if (link.link.Contains("attachments"))
                         {
-                            link.link = "https://" + link.link;
-                            Links.Add(link);
+                            ImagesModel.Add(ToModel(link));
                         }
                         else
                         {
-                            link.link = link.link.Replace("http://", "https://");
-                            Links.Add(link);
+                            if(!(link.link.Contains("http://") || link.link.Contains("https://")))
+                            {
+                                link.link = "https://" + link.link;
+                                Links.Add(link);
+                            }
+                            else
+                            {
+                                link.link = link.link.Replace("http://", "https://");
+                                Links.Add(link);
+                            }
                         }
                     }
                 }
+                else
+                {
+                    Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
+                    await Shell.Current.GoToAsync($"..");
+                }
             }
-            else
+            catch (Exception)
             {
                 Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
                 await Shell.Current.GoToAsync($"..");

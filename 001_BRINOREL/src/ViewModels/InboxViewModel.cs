@@ -91,15 +91,16 @@ namespace BRINOREL.ViewModels
                 var storedDeviceId = await SecureStorage.GetAsync("uniqueIdentifier");
                 uniqueIdentifier = CrossDeviceInfo.Current.Id;
 
-                // Sends the push token again only when both the device id differs from the stored
-                // one and the token differs from the one stored at login; a change in just one of
-                // them sends nothing.
-                if (storedDeviceId != uniqueIdentifier && Session.NotificationToken != Session.StoredNotificationToken)
+                // Sends the push token again when the device id differs from the stored one or the
+                // sign-in found a new token (it sets Session.NotificationToken only then); once sent,
+                // that token counts as stored.
+                if (storedDeviceId != uniqueIdentifier || (Session.NotificationToken != null && Session.NotificationToken != Session.StoredNotificationToken))
                 {
                     await SecureStorage.SetAsync("uniqueIdentifier", uniqueIdentifier);
                     Session.UniqueId = uniqueIdentifier;
 
                     await dataService.SendNotificationToken(Session.UniqueId, Session.NotificationToken);
+                    Session.StoredNotificationToken = Session.NotificationToken;
                 }
                 Messages.Clear();
                 // Resets the paging so the reload fetches items 0 to 14 again; after it the next
@@ -171,13 +172,29 @@ namespace BRINOREL.ViewModels
                 return;
 
             IsBusy = true;
+            var query = searchText;
 
-            // If this request throws, IsBusy stays true and no further pages load, because nothing
-            // here resets it.
-            Messages.AddRange(await dataService.GetInboxMessagesAsync(Session.Instance.instance, searchText: searchText, 1000, currentMessageIndex, batchSize));
-            currentMessageIndex += batchSize;
+            try
+            {
+                var page = await dataService.GetInboxMessagesAsync(Session.Instance.instance, searchText: searchText, 1000, currentMessageIndex, batchSize);
+                // A search made while this page was on its way has cleared the list, so the page
+                // is dropped.
+                if (query == searchText)
+                {
+                    Messages.AddRange(page);
+                    currentMessageIndex += batchSize;
+                }
+            }
+            catch (Exception)
+            {
+                Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
+            }
 
             IsBusy = false;
+
+            // That search's own load was turned away by IsBusy, so it runs now.
+            if (query != searchText && !string.IsNullOrEmpty(searchText))
+                LoadMessagesAsync();
         }
     }
 }

@@ -181,15 +181,16 @@ namespace BRINOREL.ViewModels
 
                         Session.Instances = await DependencyService.Get<IMensaPrivoliaApi>().CenterInstancesAsync();
 
-                        // Both branches pick the last instance, so the stored "instance" value has
-                        // no effect on the choice; an empty list leaves Session.Instance null.
-                        if (String.IsNullOrWhiteSpace(await SecureStorage.GetAsync("instance")))
+                        // The centre last chosen on this phone is current again when it is one of
+                        // the user's, else the last instance; an empty list leaves Session.Instance null.
+                        var storedInstance = await SecureStorage.GetAsync("instance");
+                        if (String.IsNullOrWhiteSpace(storedInstance))
                         {
                             Session.Instance = Session.Instances.LastOrDefault();
                         }
                         else
                         {
-                            Session.Instance = Session.Instances.LastOrDefault();
+                            Session.Instance = Session.Instances.FirstOrDefault(i => i.instance.ToString() == storedInstance) ?? Session.Instances.LastOrDefault();
                         }
 
                         MessagingCenter.Send(App.HeaderTemplate, "NombreUsuarioShell");
@@ -264,13 +265,14 @@ namespace BRINOREL.ViewModels
 
                     Session.Instances = await DependencyService.Get<IMensaPrivoliaApi>().CenterInstancesAsync();
 
-                    if (String.IsNullOrWhiteSpace(await SecureStorage.GetAsync("instance")))
+                    var storedInstance = await SecureStorage.GetAsync("instance");
+                    if (String.IsNullOrWhiteSpace(storedInstance))
                     {
                         Session.Instance = Session.Instances.LastOrDefault();
                     }
                     else
                     {
-                        Session.Instance = Session.Instances.LastOrDefault();
+                        Session.Instance = Session.Instances.FirstOrDefault(i => i.instance.ToString() == storedInstance) ?? Session.Instances.LastOrDefault();
                     }
 
                     MessagingCenter.Send(App.HeaderTemplate, "NombreUsuarioShell");

@@ -70,45 +70,52 @@ namespace BRINOREL.ViewModels
 
     public async void Initialize()
     {
-      IEnumerable<Property> response = await this.dataService.GetSubCenterPreferences(Session.Instance.center, Session.Instance.subCenter);
-      if (response.Any(p => p.key == "menu_url"))
+      try
       {
-        this.MenuUrl = response.FirstOrDefault(p => p.key == "menu_url")?.value;
-        this.ShowLabel = false;
-        this.ShowButton = true;
-        this.IsPdf = false;
-        this.IsNotPdf = false;
-      }
-      else
-      {
-        this.MenuUrl = string.Empty;
-        this.ShowLabel = true;
-        this.ShowButton = false;
-        this.IsPdf = false;
-        this.IsNotPdf = true;
-      }
-
-      // Runs after the flags above, so a non-empty link overrides them; a "menu_url" entry with a
-      // null or blank value keeps both label and button hidden.
-      if (!string.IsNullOrWhiteSpace(this.MenuUrl))
-      {
-        // Case-sensitive substring match, so ".PDF" takes the non-PDF branch and a ".pdf" anywhere
-        // in the link, even mid-path, counts as PDF.
-        if (this.MenuUrl.Contains(".pdf"))
+        IEnumerable<Property> response = await this.dataService.GetSubCenterPreferences(Session.Instance.center, Session.Instance.subCenter);
+        if (response.Any(p => p.key == "menu_url"))
         {
-          // The label is reused here as the PDF hint, shown beside the button.
-          this.ShowLabel = true;
-          this.IsPdf = true;
-          this.IsNotPdf = false;
+          this.MenuUrl = response.FirstOrDefault(p => p.key == "menu_url")?.value;
+          this.ShowLabel = false;
           this.ShowButton = true;
+          this.IsPdf = false;
+          this.IsNotPdf = false;
         }
         else
         {
-          this.ShowLabel = false;
+          this.MenuUrl = string.Empty;
+          this.ShowLabel = true;
+          this.ShowButton = false;
           this.IsPdf = false;
           this.IsNotPdf = true;
-          this.ShowButton = true;
         }
+
+        // Runs after the flags above, so a non-empty link overrides them; a "menu_url" entry with a
+        // null or blank value keeps both label and button hidden.
+        if (!string.IsNullOrWhiteSpace(this.MenuUrl))
+        {
+          // Case-sensitive substring match, so ".PDF" takes the non-PDF branch and a ".pdf" anywhere
+          // in the link, even mid-path, counts as PDF.
+          if (this.MenuUrl.Contains(".pdf"))
+          {
+            // The label is reused here as the PDF hint, shown beside the button.
+            this.ShowLabel = true;
+            this.IsPdf = true;
+            this.IsNotPdf = false;
+            this.ShowButton = true;
+          }
+          else
+          {
+            this.ShowLabel = false;
+            this.IsPdf = false;
+            this.IsNotPdf = true;
+            this.ShowButton = true;
+          }
+        }
+      }
+      catch (Exception)
+      {
+        Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
       }
     }
 

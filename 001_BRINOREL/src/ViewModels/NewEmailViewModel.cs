@@ -100,7 +100,7 @@ namespace BRINOREL.ViewModels
 		{
 			if (!string.IsNullOrEmpty(query))
 			{
-				LoadRecipients(Session.Recipients.representatives.Where(r => (r.contact.name.ToLower() + " " + r.student.name.ToLower()).Contains(query.ToLower())), Session.Recipients.teachers.Where(r => (r.contact.name.ToLower() ?? "").Contains(query.ToLower())));
+				LoadRecipients(Session.Recipients.representatives.Where(r => (r.contact.name.ToLower() + " " + r.student.name.ToLower()).Contains(query.ToLower())), Session.Recipients.teachers.Where(r => (r.contact.name ?? "").ToLower().Contains(query.ToLower())));
 			}
 			else
 			{
@@ -169,6 +169,8 @@ namespace BRINOREL.ViewModels
 					Title = Resources.Resources.NuevoCorreo;
 
 					LoadRecipients(Session.Recipients.representatives.OrderBy(n => n.student.name), Session.Recipients.teachers.OrderBy(n => n.contact.name));
+					// The whole groups, kept for "Todos" while a search narrows Recipients.
+					allRecipients = Recipients.ToList();
 
 					// The send command is only assigned in this branch.
 					SendMessageCommand = new Command(SendMessage);
@@ -550,7 +552,7 @@ namespace BRINOREL.ViewModels
 				{
 					if (re.Nombre.Contains(Resources.Resources.Todos))
 					{
-						foreach (var g in Recipients.Where(d => d.Group == re.Grupo).FirstOrDefault().ToList())
+						foreach (var g in allRecipients.Where(d => d.Group == re.Grupo).FirstOrDefault().ToList())
                         {
 							if (g.Email != null && !RecipientsRequest.Any(d => d.email == g.Email))
 							{
@@ -564,7 +566,7 @@ namespace BRINOREL.ViewModels
 					}
 				}
 
-				if(RecipientsRequest != null)
+				if(RecipientsRequest.Count > 0)
                 {
 					return RecipientsRequest;
 				}
@@ -581,8 +583,9 @@ namespace BRINOREL.ViewModels
 
 		private async Task<List<File>> GetImagesFile()
         {
-			// keys is rebuilt on each send so it only holds this attempt's uploads.
+			// keys and FilesRequest are rebuilt on each send so they only hold this attempt's uploads.
 			keys.Clear();
+			FilesRequest.Clear();
 
 			if (Images != null)
             {

@@ -102,8 +102,8 @@ namespace BRINOREL.ViewModels
 
         /// <summary>
         /// Reloads from scratch: clears the list and requests the first page with the current
-        /// searchText. Being async void, callers cannot await it, and an exception only reaches the
-        /// console.
+        /// searchText. Being async void, callers cannot await it; an exception reaches the console
+        /// and the user gets a generic toast.
         /// </summary>
         public async void Initialize()
         {
@@ -116,13 +116,14 @@ namespace BRINOREL.ViewModels
                 var InitialMessages = await dataService.GetOutboxMessagesAsync(Session.Instance.instance, searchText, 1000, currentMessageIndex, batchSize);
                 Messages.AddRange(InitialMessages, NotifyCollectionChangedAction.Add);
                 currentMessageIndex += batchSize;
-                // Only reached on success; if the request throws, IsLoading is not turned off
-                // here.
+                // Only reached on success; if the request throws, the catch turns IsLoading off.
                 IsLoading(false, "cargando");
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
+                IsLoading(false, "cargando");
             }
         }
 
@@ -145,12 +146,29 @@ namespace BRINOREL.ViewModels
             }
 
             IsBusy = true;
+            var query = searchText;
 
-            // An exception here leaves IsBusy true, which blocks every later page load.
-            var InitialMessages = await dataService.GetOutboxMessagesAsync(Session.Instance.instance, searchText, 1000, currentMessageIndex, batchSize);
-            Messages.AddRange(InitialMessages, NotifyCollectionChangedAction.Add);
-            currentMessageIndex += batchSize;
+            try
+            {
+                var InitialMessages = await dataService.GetOutboxMessagesAsync(Session.Instance.instance, searchText, 1000, currentMessageIndex, batchSize);
+                // A search made while this page was on its way has cleared the list, so the page
+                // is dropped.
+                if (query == searchText)
+                {
+                    Messages.AddRange(InitialMessages, NotifyCollectionChangedAction.Add);
+                    currentMessageIndex += batchSize;
+                }
+            }
+            catch (Exception)
+            {
+                Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
+            }
+
             IsBusy = false;
+
+            // That search's own load was turned away by IsBusy, so it runs now.
+            if (query != searchText && !string.IsNullOrEmpty(searchText))
+                LoadMessagesAsync();
         }
     }
 }

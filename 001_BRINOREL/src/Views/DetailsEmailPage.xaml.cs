@@ -54,6 +54,16 @@ namespace BRINOREL.Views
             // Re-reads the binding context so a view model assigned after construction is the one
             // the buttons use.
             detailsEmailViewModel = (DetailsEmailViewModel)BindingContext;
+            // Taken off in OnDisappearing, so it is added again each time the page comes back.
+            Xamarin.Essentials.DeviceDisplay.MainDisplayInfoChanged -= DeviceDisplay_MainDisplayInfoChanged;
+            Xamarin.Essentials.DeviceDisplay.MainDisplayInfoChanged += DeviceDisplay_MainDisplayInfoChanged;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // The static event would otherwise keep this page alive after it is closed.
+            Xamarin.Essentials.DeviceDisplay.MainDisplayInfoChanged -= DeviceDisplay_MainDisplayInfoChanged;
         }
 
         private async void BotonResponder_Clicked(object sender, EventArgs e)
@@ -69,7 +79,7 @@ namespace BRINOREL.Views
             }
         }
 
-        private void BotonOpenLink_Clicked(object sender, EventArgs e)
+        private async void BotonOpenLink_Clicked(object sender, EventArgs e)
         {
             if (Device.RuntimePlatform == "Android")
             {
@@ -81,7 +91,14 @@ namespace BRINOREL.Views
 
                 viewModel.SetWebView((string)itemUrl);
                 // On Android the link opens in the browser directly instead of the popup.
-                Browser.OpenAsync(viewModel.WebView, BrowserLaunchMode.SystemPreferred);
+                try
+                {
+                    await Browser.OpenAsync(viewModel.WebView, BrowserLaunchMode.SystemPreferred);
+                }
+                catch (Exception)
+                {
+                    UserDialogs.Instance.Toast(BRINOREL.Resources.Resources.Error_AbrirLinkMensaje);
+                }
             }
             else
             {
@@ -196,8 +213,8 @@ namespace BRINOREL.Views
                 BindingContext = _detailsEmailViewModel;
                 detailsEmailViewModel = _detailsEmailViewModel;
 
-                // Subscribes to a static event; the handler is never removed in this class, so the
-                // event keeps a reference to the page.
+                // Subscribes to a static event; OnDisappearing removes the handler again, so the
+                // event does not keep the page alive.
                 Xamarin.Essentials.DeviceDisplay.MainDisplayInfoChanged += DeviceDisplay_MainDisplayInfoChanged;
             }
             catch (Exception ex)

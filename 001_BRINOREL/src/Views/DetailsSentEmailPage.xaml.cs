@@ -39,7 +39,6 @@ namespace BRINOREL.Views
 
         protected override bool OnBackButtonPressed()
         {
-            base.OnBackButtonPressed();
             // While the popup is open, hardware back closes it and returns true so the page stays.
             if (Modal_WebView.IsOpen)
             {
@@ -47,8 +46,8 @@ namespace BRINOREL.Views
                 return true;
             }
 
-            // Returning true consumes the hardware back press, so only BotonAtras leaves this
-            // page.
+            // Otherwise the base handler closes this modal page; returning true consumes the press.
+            base.OnBackButtonPressed();
             return true;
         }
 
