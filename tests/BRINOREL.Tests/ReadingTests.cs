@@ -77,7 +77,6 @@ namespace BRINOREL.Tests
             {
                 h.SignedIn(Javier, "javier1234");
                 h.Do("search aviso 3");
-                h.Show();
                 var found = Harness.Items(h.Show());
                 Assert.Equal(new[] { "35", "34", "33", "32", "31", "30", "3" }, found.Select(l => l.Split(" | ")[3].Substring(6)).ToArray());
                 h.Do("search");
