@@ -13,7 +13,7 @@ namespace Refit.Implementation
     [global::System.Diagnostics.DebuggerNonUserCode]
 // ReSharper disable RedundantNameQualifier
 // ReSharper disable InconsistentNaming
-    [global::LanleRia.Preserve]
+    [global::RefitInternalGenerated.Preserve]
     [global::System.Reflection.Obfuscation(Exclude=true)]
     [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
     static class Generated
@@ -25,7 +25,7 @@ namespace Refit.Implementation
         /// </summary>
         [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         [global::System.Diagnostics.DebuggerNonUserCode]
-        [global::LanleRia.Preserve]
+        [global::RefitInternalGenerated.Preserve]
         [global::System.Reflection.Obfuscation(Exclude=true)]
         [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
         class BRINORELRestServiceIMensaPrivoliaApi : global::BRINOREL.RestService.IMensaPrivoliaApi
@@ -428,7 +428,7 @@ namespace Refit.Implementation
         }
     }
 }
-namespace LanleRia
+namespace RefitInternalGenerated
 {
     using global::System;
 
