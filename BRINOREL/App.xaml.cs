@@ -121,19 +121,19 @@ namespace BRINOREL
         {
             try
             {
-                var s = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToString();
+                var language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToString();
                 
                 var placeholder = "Select a region";
                 // Only Spanish UI cultures get the Spanish placeholder. Every other language gets
                 // English.
-                if (s == "es")
+                if (language == "es")
                 {
                     placeholder = "Selecciona una región";
                 }
 
-                HttpClient _client = new HttpClient();
+                HttpClient client = new HttpClient();
                 Uri _baseAddres = new Uri(RegionsUrl);
-                var response = _client.GetAsync(_baseAddres);
+                var response = client.GetAsync(_baseAddres);
 
                 if (response.Result.IsSuccessStatusCode)
                 {

@@ -100,10 +100,10 @@ namespace BRINOREL.ViewModels
                 if (string.IsNullOrWhiteSpace(RegionSelected))
                     RegionSelected = Regions.FirstOrDefault();
 
-                var resultResCheckDeviceBiometric = CheckDeviceBiometric();
+                var biometricCheck = CheckDeviceBiometric();
                 // The fingerprint option is offered only when a user name is stored and the device
                 // reports biometric support.
-                ShowBiometrics = !string.IsNullOrWhiteSpace(User) && resultResCheckDeviceBiometric.Result;
+                ShowBiometrics = !string.IsNullOrWhiteSpace(User) && biometricCheck.Result;
             }
             else
             {
@@ -249,15 +249,13 @@ namespace BRINOREL.ViewModels
                     Session.Username = User;
                     Session.JWT = loginRes.jwtToken;
 
-                    // Despite its name, this holds the stored notification token, not the device
-                    // id.
-                    var storedDeviceId = await SecureStorage.GetAsync("notificationToken");
+                    var storedNotificationToken = await SecureStorage.GetAsync("notificationToken");
 
-                    Session.StoredNotificationToken = storedDeviceId;
+                    Session.StoredNotificationToken = storedNotificationToken;
 
                     notificationToken = DependencyService.Get<INotificationToken>().GetNotificationToken();
 
-                    if (storedDeviceId != notificationToken)
+                    if (storedNotificationToken != notificationToken)
                     {
                         await SecureStorage.SetAsync("notificationToken", notificationToken);
                         Session.NotificationToken = notificationToken;

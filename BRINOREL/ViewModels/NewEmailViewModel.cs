@@ -204,23 +204,23 @@ namespace BRINOREL.ViewModels
 				{
 					var grupo = g.Key.course + " " + g.Key.group;
 
-					RecipientsGroup aux = new RecipientsGroup(string.IsNullOrWhiteSpace(grupo) ? Resources.Resources.SinCurso : grupo);
-					aux.Add(new RecipientsModel() 
+					RecipientsGroup courseGroup = new RecipientsGroup(string.IsNullOrWhiteSpace(grupo) ? Resources.Resources.SinCurso : grupo);
+					courseGroup.Add(new RecipientsModel() 
 					{ 
 						Nombre = Resources.Resources.Todos, 
 						Grupo = string.IsNullOrWhiteSpace(grupo) ? Resources.Resources.SinCurso : grupo 
 					});
 
-					foreach (var i in g)
+					foreach (var representative in g)
 					{
-						aux.Add(new RecipientsModel() 
+						courseGroup.Add(new RecipientsModel() 
 						{ 
-							Email = i.contact.email, 
-							Nombre = i.contact.name + " [" + i.student.name + "]", 
+							Email = representative.contact.email, 
+							Nombre = representative.contact.name + " [" + representative.student.name + "]", 
 							Grupo = string.IsNullOrWhiteSpace(grupo) ? Resources.Resources.SinCurso : grupo 
 						});
 					}
-					newGroups.Add(aux);
+					newGroups.Add(courseGroup);
 				}
 			}
 
@@ -234,15 +234,15 @@ namespace BRINOREL.ViewModels
 				});
 				foreach (var teacher in teachers)
                 {
-					RecipientsModel auxTeacher = new RecipientsModel()
+					RecipientsModel teacherRecipient = new RecipientsModel()
 					{
 						Email = teacher.contact.email,
 						Nombre = teacher.contact.name ?? "",
 						Grupo = Resources.Resources.Profesores
 					};
-					if(!group.Any(t => t.Nombre.ToLower() == auxTeacher.Nombre.ToLower() && t.Email.ToLower() == auxTeacher.Email.ToLower()))
+					if(!group.Any(t => t.Nombre.ToLower() == teacherRecipient.Nombre.ToLower() && t.Email.ToLower() == teacherRecipient.Email.ToLower()))
                     {
-						group.Add(auxTeacher);
+						group.Add(teacherRecipient);
 					}
 				}
 				newGroups.Add(group);
@@ -552,11 +552,11 @@ namespace BRINOREL.ViewModels
 				{
 					if (re.Nombre.Contains(Resources.Resources.Todos))
 					{
-						foreach (var g in allRecipients.Where(d => d.Group == re.Grupo).FirstOrDefault().ToList())
+						foreach (var member in allRecipients.Where(d => d.Group == re.Grupo).FirstOrDefault().ToList())
                         {
-							if (g.Email != null && !RecipientsRequest.Any(d => d.email == g.Email))
+							if (member.Email != null && !RecipientsRequest.Any(d => d.email == member.Email))
 							{
-								RecipientsRequest.Add(new BRINOREL.RestService.Requests.Recipient() { email = g.Email });
+								RecipientsRequest.Add(new BRINOREL.RestService.Requests.Recipient() { email = member.Email });
 							}
 						}
 					}
@@ -589,36 +589,36 @@ namespace BRINOREL.ViewModels
 
 			if (Images != null)
             {
-				foreach (var i in Images)
+				foreach (var image in Images)
 				{
 					// The stored extension is reattached to the returned key, so the key sent to
 					// the server matches the uploaded file type.
-					var extension = i.Label.Split('.').ToList().LastOrDefault();
+					var extension = image.Label.Split('.').ToList().LastOrDefault();
 
-					var json = await AWS3Service.UploadPhoto(i.Stream, extension);
-					json = json + "." + extension;
+					var key = await AWS3Service.UploadPhoto(image.Stream, extension);
+					key = key + "." + extension;
 
 					// The extension was just appended, so this check never sees an empty string. A
 					// failed upload is not detected here.
-					if (!string.IsNullOrWhiteSpace(json))
+					if (!string.IsNullOrWhiteSpace(key))
 					{
-						keys.Add(json);
+						keys.Add(key);
 						// The document or image kind comes from the label text, so "doc" anywhere
 						// in the label counts as a document.
-						if (i.Label.Contains("doc"))
+						if (image.Label.Contains("doc"))
 						{
 							// Sent names are generated again at upload time and may differ from
 							// the labels the user saw.
-							FilesRequest.Add(new BRINOREL.RestService.Requests.File() { key = json, name = "doc-" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + "." + extension });
+							FilesRequest.Add(new BRINOREL.RestService.Requests.File() { key = key, name = "doc-" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + "." + extension });
 						}
 						else
 						{
-							FilesRequest.Add(new BRINOREL.RestService.Requests.File() { key = json, name = "img-" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + "." + extension });
+							FilesRequest.Add(new BRINOREL.RestService.Requests.File() { key = key, name = "img-" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + "." + extension });
 						}
 					}
 					else
 					{
-						UserDialogs.Instance.Toast(Resources.Resources.LaImagen + " " + i.Label + " " + Resources.Resources.NoSePuedeEnviar);
+						UserDialogs.Instance.Toast(Resources.Resources.LaImagen + " " + image.Label + " " + Resources.Resources.NoSePuedeEnviar);
 					}
 				}
 

@@ -150,12 +150,12 @@ namespace BRINOREL.ViewModels
 
             try
             {
-                var InitialMessages = await dataService.GetOutboxMessagesAsync(Session.Instance.instance, searchText, 1000, currentMessageIndex, batchSize);
+                var page = await dataService.GetOutboxMessagesAsync(Session.Instance.instance, searchText, 1000, currentMessageIndex, batchSize);
                 // A search made while this page was on its way has cleared the list, so the page
                 // is dropped.
                 if (query == searchText)
                 {
-                    Messages.AddRange(InitialMessages, NotifyCollectionChangedAction.Add);
+                    Messages.AddRange(page, NotifyCollectionChangedAction.Add);
                     currentMessageIndex += batchSize;
                 }
             }

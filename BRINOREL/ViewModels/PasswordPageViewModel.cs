@@ -47,7 +47,7 @@ namespace BRINOREL.ViewModels
 
         public PasswordPageViewModel()
         {
-            ForgotCommand = new Command(OnLoginClicked);
+            ForgotCommand = new Command(OnForgotClicked);
 
             Regions = Session.Regions.Select(r => r.name).ToList();
 
@@ -60,7 +60,7 @@ namespace BRINOREL.ViewModels
             }
         }
 
-        public async void OnLoginClicked()
+        public async void OnForgotClicked()
         {
             try
             {
@@ -74,10 +74,10 @@ namespace BRINOREL.ViewModels
                     // Android uses the registered service; other platforms build a Refit client
                     // for the selected host.
                     var api = Device.RuntimePlatform == "Android" ? DependencyService.Get<IMensaPrivoliaApi>() : Refit.RestService.For<IMensaPrivoliaApi>(Session.Host ?? "");
-                    var credentials = await api.ResetPasswordAsync(user);
+                    var resetRequested = await api.ResetPasswordAsync(user);
                     
                     // A false result is reported as a region error, not a general failure.
-                    if (credentials)
+                    if (resetRequested)
                     {
                         UserDialogs.Instance.Toast(new ToastConfig(Resources.Resources.PeticionCambioContrasenaCorrecta) { BackgroundColor = Drawing.Color.FromArgb(160, 214, 126) });
                     }

@@ -120,9 +120,9 @@ namespace BRINOREL.Views
                 // Only the path part before any '?' is kept, and its last '/' segment is taken as
                 // the object key. A URL like ".../folder/photo.jpg?X=1" yields "photo.jpg"; a URL
                 // ending in '/' yields an empty key.
-                string[] LinkSplited = ((string)itemUrl).Split('?').ToList().FirstOrDefault().Split('/');
-                string FileName = LinkSplited.LastOrDefault();
-                var url60s = AWS3Service.GeneratePreSignedURL(FileName);
+                string[] linkSegments = ((string)itemUrl).Split('?').ToList().FirstOrDefault().Split('/');
+                string fileName = linkSegments.LastOrDefault();
+                var url60s = AWS3Service.GeneratePreSignedURL(fileName);
 
                 await Browser.OpenAsync(url60s, BrowserLaunchMode.SystemPreferred);
             }
@@ -480,7 +480,7 @@ namespace BRINOREL.Views
             var linksCollection = new CollectionView
             {
                 ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal),
-                ItemTemplate = (DataTemplate)Resources["TemplateNormal"]
+                ItemTemplate = (DataTemplate)Resources["TemplateLink"]
             };
             linksCollection.SetBinding(ItemsView.ItemsSourceProperty, "Links");
 
@@ -512,7 +512,7 @@ namespace BRINOREL.Views
                 OverlayOpacity = 0.7
             };
             popupView.PopupStyle = popupStyle;
-            popupView.HeaderTemplate = (DataTemplate)Resources["TemplateImage"];
+            popupView.HeaderTemplate = (DataTemplate)Resources["TemplateLinkHeader"];
             popupView.ContentTemplate = new DataTemplate(LoadLinkTemplate);
 
             Modal_WebView = new SfPopupLayout

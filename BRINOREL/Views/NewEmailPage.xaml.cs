@@ -171,26 +171,26 @@ namespace BRINOREL.Views
                 viewModel.RecipientsSelected.Clear();
                 foreach (var item in e.CurrentSelection.ToList())
                 {
-                    // A non-RecipientsModel item makes aux null and the next line throws.
-                    var aux = item as RecipientsModel;
+                    // A non-RecipientsModel item makes recipient null and the next line throws.
+                    var recipient = item as RecipientsModel;
 
-                    if (aux.Nombre == BRINOREL.Resources.Resources.Todos)
+                    if (recipient.Nombre == BRINOREL.Resources.Resources.Todos)
                     {
-                        viewModel.RecipientsSelected.Add(new RecipientsModel { Nombre = aux.Nombre + " " + aux.Grupo, Grupo = aux.Grupo ?? "" });
+                        viewModel.RecipientsSelected.Add(new RecipientsModel { Nombre = recipient.Nombre + " " + recipient.Grupo, Grupo = recipient.Grupo ?? "" });
 
                     }
                     else
                     {
                         // Individual recipients are deduplicated by email, so two entries sharing
                         // an address yield only one recipient.
-                        if (!selected.Any(i => ((RecipientsModel)i).Email == aux.Email))
+                        if (!selected.Any(i => ((RecipientsModel)i).Email == recipient.Email))
                         {
                             selected.Add(item);
                         }
 
-                        if (!viewModel.RecipientsSelected.Any(i => i.Email == aux.Email))
+                        if (!viewModel.RecipientsSelected.Any(i => i.Email == recipient.Email))
                         {
-                            viewModel.RecipientsSelected.Add(new RecipientsModel { Nombre = aux.Nombre, Email = aux.Email, Grupo = aux.Grupo });
+                            viewModel.RecipientsSelected.Add(new RecipientsModel { Nombre = recipient.Nombre, Email = recipient.Email, Grupo = recipient.Grupo });
                         }
                     }
                 }
