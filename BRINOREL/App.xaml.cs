@@ -121,7 +121,7 @@ namespace BRINOREL
         {
             try
             {
-                var language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToString();
+                var language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
                 
                 var placeholder = "Select a region";
                 // Only Spanish UI cultures get the Spanish placeholder. Every other language gets

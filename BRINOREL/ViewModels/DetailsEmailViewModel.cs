@@ -78,7 +78,7 @@ namespace BRINOREL.ViewModels
                     // Collapses each blank-line pair into one newline, so "a\n\nb" becomes "a\nb";
                     // "a\n\n\nb" becomes "a\n\nb" because Replace makes a single pass.
                     var token = "\n\n";
-                    Text = (infoMessage.text)?.ToString().Replace(token, "\n");
+                    Text = infoMessage.text?.Replace(token, "\n");
 
                     // The chain id is kept on the shared session, so anything that later reads
                     // Session.InboxMessages sees the chain of the message opened last.

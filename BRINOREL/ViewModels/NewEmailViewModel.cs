@@ -439,7 +439,7 @@ namespace BRINOREL.ViewModels
 					{
 						// The extension is the text after the last dot in the path; a path without
 						// a dot yields the whole path.
-						var extension = file.Path.Split('.').ToList().LastOrDefault();
+						var extension = file.Path.Split('.').LastOrDefault();
 						// The name uses a 12-hour clock with no AM/PM marker, so two picks in the
 						// same second, or twelve hours apart, get the same name.
 						Images.Add(new ImageModel(index, file.GetStream(), file.Path, "img-" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + "." + extension));
@@ -455,7 +455,7 @@ namespace BRINOREL.ViewModels
 						// The stream stays open on the ImageModel until it is uploaded.
 						var filestream = new FileStream(res.FullPath, FileMode.Open);
 						
-						var extension = res.FileName.Split('.').ToList().LastOrDefault();
+						var extension = res.FileName.Split('.').LastOrDefault();
 
 						// Picked files ending in jpg, jpeg or png get the "img-" prefix; anything
 						// else is "doc-". GetImagesFile reads that prefix back from the label.
@@ -593,7 +593,7 @@ namespace BRINOREL.ViewModels
 				{
 					// The stored extension is reattached to the returned key, so the key sent to
 					// the server matches the uploaded file type.
-					var extension = image.Label.Split('.').ToList().LastOrDefault();
+					var extension = image.Label.Split('.').LastOrDefault();
 
 					var key = await AWS3Service.UploadPhoto(image.Stream, extension);
 					key = key + "." + extension;

@@ -56,7 +56,7 @@ namespace BRINOREL.ViewModels
             RegionSelected = SecureStorage.GetAsync("region").Result;
             if (string.IsNullOrWhiteSpace(RegionSelected))
             {
-                RegionSelected = Session.Regions.Select(r => r.name).ToList().FirstOrDefault();
+                RegionSelected = Session.Regions.Select(r => r.name).FirstOrDefault();
             }
         }
 

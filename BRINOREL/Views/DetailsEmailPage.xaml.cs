@@ -84,12 +84,12 @@ namespace BRINOREL.Views
             if (Device.RuntimePlatform == "Android")
             {
                 var button = (Button)sender;
-                var itemUrl = button.CommandParameter;
+                var itemUrl = (string)button.CommandParameter;
                 // Kept so BotonAbrirNavegador can open the same link from the popup;
                 // BotonCerrarLink empties it again.
-                urlBrowser = (string)itemUrl;
+                urlBrowser = itemUrl;
 
-                viewModel.SetWebView((string)itemUrl);
+                viewModel.SetWebView(itemUrl);
                 // On Android the link opens in the browser directly instead of the popup.
                 try
                 {
@@ -103,10 +103,10 @@ namespace BRINOREL.Views
             else
             {
                 var button = (Button)sender;
-                var itemUrl = button.CommandParameter;
-                urlBrowser = (string)itemUrl;
+                var itemUrl = (string)button.CommandParameter;
+                urlBrowser = itemUrl;
 
-                viewModel.SetWebView((string)itemUrl);
+                viewModel.SetWebView(itemUrl);
                 Modal_WebView.IsOpen = true;
             }
         }
@@ -120,7 +120,7 @@ namespace BRINOREL.Views
                 // Only the path part before any '?' is kept, and its last '/' segment is taken as
                 // the object key. A URL like ".../folder/photo.jpg?X=1" yields "photo.jpg"; a URL
                 // ending in '/' yields an empty key.
-                string[] linkSegments = ((string)itemUrl).Split('?').ToList().FirstOrDefault().Split('/');
+                string[] linkSegments = ((string)itemUrl).Split('?').FirstOrDefault().Split('/');
                 string fileName = linkSegments.LastOrDefault();
                 var url60s = AWS3Service.GeneratePreSignedURL(fileName);
 
@@ -186,9 +186,9 @@ namespace BRINOREL.Views
 
             if (detailsEmailViewModel != null)
             {
-                if ((int)e.DisplayInfo.Orientation != (int)DisplayOrientation.Unknown)
+                if (e.DisplayInfo.Orientation != DisplayOrientation.Unknown)
                 {
-                    if ((int)e.DisplayInfo.Orientation == (int)DisplayOrientation.Landscape)
+                    if (e.DisplayInfo.Orientation == DisplayOrientation.Landscape)
                     {
                         detailsEmailViewModel.Orientation = true;
                     }
@@ -229,7 +229,7 @@ namespace BRINOREL.Views
 
         private static string Translate(string key)
         {
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private void BuildContent()

@@ -53,10 +53,10 @@ namespace BRINOREL.Views
 
         private void BotonOpenLink_Clicked(object sender, EventArgs e)
         {
-            object commandParameter = ((Button)sender).CommandParameter;
+            string commandParameter = (string)((Button)sender).CommandParameter;
             // Kept so the browser button opens the same link that the pop-up is showing.
-            this.urlBrowser = (string)commandParameter;
-            viewModel.SetWebView((string)commandParameter);
+            this.urlBrowser = commandParameter;
+            viewModel.SetWebView(commandParameter);
             Modal_WebView.IsOpen = true;
         }
         private async void BotonOpenImage_Clicked(object sender, EventArgs e)
@@ -66,7 +66,7 @@ namespace BRINOREL.Views
                 // The storage key is the last path segment with the query removed, so
                 // "…/docs/photo.jpg?X-Amz-Expires=60" gives "photo.jpg". Any exception here,
                 // including a null CommandParameter, ends in the toast below.
-                await Xamarin.Essentials.Browser.OpenAsync(AWS3Service.GeneratePreSignedURL(((string)((Button)sender).CommandParameter).Split('?').ToList().FirstOrDefault().Split('/').LastOrDefault()), BrowserLaunchMode.SystemPreferred);
+                await Xamarin.Essentials.Browser.OpenAsync(AWS3Service.GeneratePreSignedURL(((string)((Button)sender).CommandParameter).Split('?').FirstOrDefault().Split('/').LastOrDefault()), BrowserLaunchMode.SystemPreferred);
             }
             catch (Exception)
             {
@@ -110,18 +110,18 @@ namespace BRINOREL.Views
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Orientation = StackOrientation.Horizontal,
-                    Spacing = 2d
+                    Spacing = 2
                 };
 
                 var button = new Button
                 {
                     TextColor = Color.Black,
-                    Margin = new Thickness(10d, 0d, 0d, 0d),
+                    Margin = new Thickness(10, 0, 0, 0),
                     BackgroundColor = Color.DarkGray,
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     TextTransform = TextTransform.None,
                     Opacity = 0.5,
-                    Padding = new Thickness(10d, 0d, 10d, 0d)
+                    Padding = new Thickness(10, 0, 10, 0)
                 };
                 // Binding paths are case-sensitive: image items are read through "Label" and
                 // "Path", while link items use lowercase "label" and "link".
@@ -148,18 +148,18 @@ namespace BRINOREL.Views
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     Orientation = StackOrientation.Horizontal,
-                    Spacing = 2d
+                    Spacing = 2
                 };
 
                 var button = new Button
                 {
                     StyleId = "BotonOpenLink",
                     TextColor = Color.Black,
-                    Margin = new Thickness(10d, 0d, 0d, 0d),
+                    Margin = new Thickness(10, 0, 0, 0),
                     BackgroundColor = Color.DarkGray,
                     TextTransform = TextTransform.None,
                     Opacity = 0.5,
-                    Padding = new Thickness(10d, 0d, 10d, 0d)
+                    Padding = new Thickness(10, 0, 10, 0)
                 };
 
                 // A fresh name scope per item lets every generated button register the same name
@@ -202,7 +202,7 @@ namespace BRINOREL.Views
             {
                 var label = new Label
                 {
-                    Text = (string)((IMarkupExtension)new TranslateExtension { Text = "Enlace" }).ProvideValue(null),
+                    Text = (string)new TranslateExtension { Text = "Enlace" }.ProvideValue(null),
                     TextColor = Color.Black,
                     FontAttributes = FontAttributes.Bold,
                     FontSize = 15,
@@ -249,7 +249,7 @@ namespace BRINOREL.Views
                     VerticalOptions = LayoutOptions.EndAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     CornerRadius = Device.RuntimePlatform == Device.Android ? 30 : 20,
-                    Text = (string)((IMarkupExtension)new TranslateExtension { Text = "Cerrar" }).ProvideValue(null),
+                    Text = (string)new TranslateExtension { Text = "Cerrar" }.ProvideValue(null),
                     TextColor = Color.White,
                     TextTransform = TextTransform.None,
                     FontSize = 15,
@@ -271,7 +271,7 @@ namespace BRINOREL.Views
                     VerticalOptions = LayoutOptions.EndAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     CornerRadius = Device.RuntimePlatform == Device.Android ? 30 : 20,
-                    Text = (string)((IMarkupExtension)new TranslateExtension { Text = "AbrirNavegador" }).ProvideValue(null),
+                    Text = (string)new TranslateExtension { Text = "AbrirNavegador" }.ProvideValue(null),
                     TextColor = Color.White,
                     TextTransform = TextTransform.None,
                     FontSize = 15,

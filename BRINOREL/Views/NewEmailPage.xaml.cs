@@ -107,7 +107,7 @@ namespace BRINOREL.Views
 
                 // The delete buttons live inside item templates, so the tapped ImageButton's
                 // BindingContext is the row's model to remove.
-                var imagen = ((BindableObject)((ImageButton)sender)).BindingContext;
+                var imagen = ((ImageButton)sender).BindingContext;
 
                 viewModel.DeleteImage((ImageModel) imagen);
 
@@ -123,7 +123,7 @@ namespace BRINOREL.Views
             {
                 viewModel.IsLoading(true, BRINOREL.Resources.Resources.Borrando);
 
-                var enlace = ((BindableObject)((ImageButton)sender)).BindingContext;
+                var enlace = ((ImageButton)sender).BindingContext;
 
                 viewModel.DeleteLink((LinkModel) enlace);
 
@@ -139,7 +139,7 @@ namespace BRINOREL.Views
             {
                 viewModel.IsLoading(true, BRINOREL.Resources.Resources.Borrando);
 
-                var destinatario = ((BindableObject)((ImageButton)sender)).BindingContext;
+                var destinatario = ((ImageButton)sender).BindingContext;
 
                 viewModel.DeleteRecipient((RecipientsModel)destinatario);
 
@@ -213,7 +213,7 @@ namespace BRINOREL.Views
         /// </summary>
         private static string Translate(string key)
         {
-            return (string)((IMarkupExtension)new BRINOREL.Resources.TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new BRINOREL.Resources.TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         /// <summary>
@@ -323,7 +323,7 @@ namespace BRINOREL.Views
             {
                 BackgroundColor = Color.White,
                 HasShadow = false,
-                CornerRadius = 20f,
+                CornerRadius = 20,
                 BorderColor = Color.Orange,
                 Margin = new Thickness(25, 25, 25, 15),
                 VerticalOptions = LayoutOptions.FillAndExpand
@@ -739,9 +739,9 @@ namespace BRINOREL.Views
 
             BotonEnlace.Opacity = 1;
 
-            (BotonAdjuntar as ImageButton).IsEnabled = true;    
+            BotonAdjuntar.IsEnabled = true;    
             
-            (BotonEnlace as ImageButton).IsEnabled = true;    
+            BotonEnlace.IsEnabled = true;    
         }
 
         #region Plantillas
@@ -1095,7 +1095,7 @@ namespace BRINOREL.Views
 				// Localizes by driving the TranslateExtension markup extension from code with an
 				// empty service provider; the cast to string assumes ProvideValue returns a string
 				// for every key used here.
-				return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(new XamlServiceProvider());
+				return (string)new TranslateExtension { Text = key }.ProvideValue(new XamlServiceProvider());
 			}
 		}
 
@@ -1114,7 +1114,7 @@ namespace BRINOREL.Views
             {
                 StyleId = "searchBar",
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(SearchBar)),
-                Placeholder = (string)((IMarkupExtension)new TranslateExtension { Text = "Buscar" }).ProvideValue(null),
+                Placeholder = (string)new TranslateExtension { Text = "Buscar" }.ProvideValue(null),
                 Margin = new Thickness(0, 0, 0, 0),
                 BackgroundColor = Color.White,
                 PlaceholderColor = Color.Black,
@@ -1138,7 +1138,7 @@ namespace BRINOREL.Views
 
             var hintLabel = new Label
             {
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "SeleccionaDestinatarios" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "SeleccionaDestinatarios" }.ProvideValue(null),
                 TextColor = Color.Black,
                 FontAttributes = FontAttributes.Bold
             };
@@ -1228,7 +1228,7 @@ namespace BRINOREL.Views
                 VerticalOptions = LayoutOptions.EndAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CornerRadius = isAndroid ? 30 : isIOS ? 20 : -1,
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "Confirmar" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "Confirmar" }.ProvideValue(null),
                 TextColor = Color.White,
                 TextTransform = TextTransform.None,
                 FontSize = 20,
