@@ -132,8 +132,7 @@ namespace BRINOREL
                 }
 
                 HttpClient client = new HttpClient();
-                Uri _baseAddres = new Uri(RegionsUrl);
-                var response = client.GetAsync(_baseAddres);
+                var response = client.GetAsync(new Uri(RegionsUrl));
 
                 if (response.Result.IsSuccessStatusCode)
                 {

@@ -77,8 +77,7 @@ namespace BRINOREL.ViewModels
 
                     // Collapses each blank-line pair into one newline, so "a\n\nb" becomes "a\nb";
                     // "a\n\n\nb" becomes "a\n\nb" because Replace makes a single pass.
-                    var token = "\n\n";
-                    Text = infoMessage.text?.Replace(token, "\n");
+                    Text = infoMessage.text?.Replace("\n\n", "\n");
 
                     // The chain id is kept on the shared session, so anything that later reads
                     // Session.InboxMessages sees the chain of the message opened last.
@@ -113,13 +112,13 @@ namespace BRINOREL.ViewModels
                 else
                 {
                     Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
-                    await Shell.Current.GoToAsync($"..");
+                    await Shell.Current.GoToAsync("..");
                 }
             }
             catch (Exception)
             {
                 Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
-                await Shell.Current.GoToAsync($"..");
+                await Shell.Current.GoToAsync("..");
             }
         }
 
@@ -159,9 +158,7 @@ namespace BRINOREL.ViewModels
 
         private ImageModel ToModel(Link link)
         {
-            var image = new ImageModel { Path = link.link, Label = link.label };
-
-            return image;
+            return new ImageModel { Path = link.link, Label = link.label };
         }
     }
 }

@@ -84,13 +84,13 @@ namespace BRINOREL.ViewModels
                 else
                 {
                     Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
-                    await Shell.Current.GoToAsync($"..");
+                    await Shell.Current.GoToAsync("..");
                 }
             }
             catch (Exception)
             {
                 Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.Resources.Error_Generico, null);
-                await Shell.Current.GoToAsync($"..");
+                await Shell.Current.GoToAsync("..");
             }
         }
 
@@ -101,9 +101,7 @@ namespace BRINOREL.ViewModels
 
         private ImageModel ToModel(Link link)
         {
-            var image = new ImageModel { Path = link.link, Label = link.label };
-
-            return image;
+            return new ImageModel { Path = link.link, Label = link.label };
         }
     }
 }

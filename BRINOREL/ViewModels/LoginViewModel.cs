@@ -162,8 +162,7 @@ namespace BRINOREL.ViewModels
                         // directly.
                         if (storedUser != User)
                         {
-                            var resultResCheckDeviceBiometric = CheckDeviceBiometric();
-                            if (resultResCheckDeviceBiometric.Result)
+                            if (CheckDeviceBiometric().Result)
                             {
                                 var authConfig = new AuthenticationRequestConfiguration(Resources.Resources.Autenticación, Resources.Resources.MensajeGuardarBiometria);
                                 var authResult = await CrossFingerprint.Current.AuthenticateAsync(authConfig);
@@ -197,7 +196,7 @@ namespace BRINOREL.ViewModels
 
                         Session.IsLoged = true;
 
-                        await Shell.Current.GoToAsync($"//InboxPage");
+                        await Shell.Current.GoToAsync("//InboxPage");
                     }
                     else
                     {
@@ -277,7 +276,7 @@ namespace BRINOREL.ViewModels
 
                     Session.IsLoged = true;
 
-                    await Shell.Current.GoToAsync($"//InboxPage");
+                    await Shell.Current.GoToAsync("//InboxPage");
                 }
             }
             catch (Exception e)

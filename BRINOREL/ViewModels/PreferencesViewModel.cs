@@ -186,7 +186,7 @@ namespace BRINOREL.ViewModels
                 IsLoading(true, "cargando");
 
                 Property property = new Property { key = key, value = GetResxNameByValue(value) };
-                var result = await dataService.PutUserPreference(new List<Property> { property }, Session.Instance.instance);
+                await dataService.PutUserPreference(new List<Property> { property }, Session.Instance.instance);
                 SetConfigurationSelected();
 
                 await SecureStorage.SetAsync("userPreferences_" + Session.Username + "_" + Session.Instance.name, JsonConvert.SerializeObject(configuration));

@@ -70,7 +70,7 @@ namespace BRINOREL.Views
             }
             catch (Exception)
             {
-                UserDialogs.Instance.Toast($"No se puede abrir la imagen, inténtelo de nuevo más tarde");
+                UserDialogs.Instance.Toast("No se puede abrir la imagen, inténtelo de nuevo más tarde");
             }
         }
         

@@ -21,7 +21,7 @@ namespace BRINOREL.Views
             {
                 // The label shows only the text before the first '@'; with no '@' it shows the
                 // whole username.
-                LabelUser.Text = $"{Session.Username.Split('@').FirstOrDefault()}";
+                LabelUser.Text = Session.Username.Split('@').FirstOrDefault();
             });
         }
 

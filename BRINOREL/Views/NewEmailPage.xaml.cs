@@ -404,8 +404,7 @@ namespace BRINOREL.Views
                 ItemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical) { Span = 1 }
             };
             selectedRecipientsView.SetBinding(ItemsView.ItemsSourceProperty, "RecipientsSelected");
-            var recipientTemplate = CrearPlantillaDestinatario();
-            selectedRecipientsView.ItemTemplate = recipientTemplate;
+            selectedRecipientsView.ItemTemplate = CrearPlantillaDestinatario();
             selectedRecipientsLayout.Children.Add(selectedRecipientsView);
             recipientsLayout.Children.Add(selectedRecipientsLayout);
 
@@ -571,8 +570,7 @@ namespace BRINOREL.Views
                 ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal)
             };
             imagesView.SetBinding(ItemsView.ItemsSourceProperty, "Images");
-            var imageTemplate = CrearPlantillaImagen();
-            imagesView.ItemTemplate = imageTemplate;
+            imagesView.ItemTemplate = CrearPlantillaImagen();
             imagesLayout.Children.Add(imagesView);
             attachmentsLayout.Children.Add(imagesLayout);
 
@@ -582,8 +580,7 @@ namespace BRINOREL.Views
                 ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal)
             };
             linksView.SetBinding(ItemsView.ItemsSourceProperty, "LinksModel");
-            var linkTemplate = CreateLinkTemplate();
-            linksView.ItemTemplate = linkTemplate;
+            linksView.ItemTemplate = CreateLinkTemplate();
             linksLayout.Children.Add(linksView);
             attachmentsLayout.Children.Add(linksLayout);
             formGrid.Children.Add(attachmentsLayout);
@@ -680,8 +677,7 @@ namespace BRINOREL.Views
                     OverlayOpacity = 0.7
                 }
             };
-            var linksHeaderTemplate = CreateTitleTemplate();
-            linksPopup.HeaderTemplate = linksHeaderTemplate;
+            linksPopup.HeaderTemplate = CreateTitleTemplate();
             var linksContentTemplate = new DataTemplate();
             ((IDataTemplate)linksContentTemplate).LoadTemplate = new LinksPopupContentTemplate
             {
@@ -716,10 +712,8 @@ namespace BRINOREL.Views
                     OverlayOpacity = 0.7
                 }
             };
-            var recipientsHeaderTemplate = CreateTitleTemplate();
-            recipientsPopup.HeaderTemplate = recipientsHeaderTemplate;
-            var recipientsContentTemplate = new DataTemplate(LoadRecipientsPopupContent);
-            recipientsPopup.ContentTemplate = recipientsContentTemplate;
+            recipientsPopup.HeaderTemplate = CreateTitleTemplate();
+            recipientsPopup.ContentTemplate = new DataTemplate(LoadRecipientsPopupContent);
             Modal_Destinatarios.PopupView = recipientsPopup;
             popupsLayout.Children.Add(Modal_Destinatarios);
             formGrid.Children.Add(popupsLayout);

@@ -33,13 +33,11 @@ namespace BRINOREL.Views
 
         private void comboBoxEmailNotifications_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            var selectedItem = e.Value;
             viewModel.UpdateProperty(e.Value, "email_notification");
         }
 
         private void comboBoxAppNotifications_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            var selectedItem = e.Value;
             viewModel.UpdateProperty(e.Value, "firebase_notification");
         }
 
