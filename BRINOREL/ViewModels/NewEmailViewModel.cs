@@ -397,7 +397,7 @@ namespace BRINOREL.ViewModels
 				{
 					// Only iOS is offered a choice of camera or gallery; other platforms go
 					// straight to the gallery.
-					if (Device.RuntimePlatform == "iOS")
+					if (Device.RuntimePlatform == Device.iOS)
 					{
 						var allActionsImage = new[] { BRINOREL.Resources.Resources.AbrirCamara, BRINOREL.Resources.Resources.AbrirGaleria };
 						string resultImage = await Application.Current.MainPage.DisplayActionSheet(BRINOREL.Resources.Resources.SeleccionaOpcionMensaje, "Cancel", null, allActionsImage);

@@ -73,7 +73,7 @@ namespace BRINOREL.ViewModels
                     Session.RegionName = RegionSelected;
                     // Android uses the registered service; other platforms build a Refit client
                     // for the selected host.
-                    var api = Device.RuntimePlatform == "Android" ? DependencyService.Get<IMensaPrivoliaApi>() : Refit.RestService.For<IMensaPrivoliaApi>(Session.Host ?? "");
+                    var api = Device.RuntimePlatform == Device.Android ? DependencyService.Get<IMensaPrivoliaApi>() : Refit.RestService.For<IMensaPrivoliaApi>(Session.Host ?? "");
                     var resetRequested = await api.ResetPasswordAsync(user);
                     
                     // A false result is reported as a region error, not a general failure.

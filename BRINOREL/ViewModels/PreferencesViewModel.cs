@@ -192,7 +192,7 @@ namespace BRINOREL.ViewModels
                 await SecureStorage.SetAsync("userPreferences_" + Session.Username + "_" + Session.Instance.name, JsonConvert.SerializeObject(configuration));
                 
                 // The success toast is shown only on iOS.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     UserDialogs.Instance.Toast(new ToastConfig(Resources.Resources.CambioCorrecto) { BackgroundColor = Drawing.Color.FromArgb(160, 214, 126) });
                 }

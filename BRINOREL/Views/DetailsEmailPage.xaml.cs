@@ -71,7 +71,7 @@ namespace BRINOREL.Views
             // EstaNavegando blocks a second tap from pushing a second reply page; it is reset in
             // OnAppearing. On iOS the check is bypassed, so repeated taps there can push more than
             // one page.
-            if (!viewModel.EstaNavegando || Device.RuntimePlatform == "iOS")
+            if (!viewModel.EstaNavegando || Device.RuntimePlatform == Device.iOS)
             {
                 viewModel.EstaNavegando = true;
                 Session.Recipients = await DependencyService.Get<IMensaPrivoliaApi>().AvailableRecipientsAsync(Session.Instance.instance);
@@ -81,7 +81,7 @@ namespace BRINOREL.Views
 
         private async void BotonOpenLink_Clicked(object sender, EventArgs e)
         {
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 var button = (Button)sender;
                 var itemUrl = (string)button.CommandParameter;
